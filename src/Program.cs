@@ -13,6 +13,7 @@ namespace Spirals
             // The using block disposes the game once Run returns after the window closes.
             using (Game1 game = new Game1())
             {
+                game.Components.Add(new VirtualController(game));
                 game.Run();
             }
         }

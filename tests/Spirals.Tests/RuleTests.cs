@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -47,6 +50,25 @@ namespace Spirals.Tests
             while (!isUp) panel.BottomMoveUp(ref isUp, ref dismissed);
             Assert.False(dismissed);
             Assert.Equal(520, panel.rectangle.Y);
+        }
+
+        [Fact]
+        public void ColourBands_StepEveryBandDurationAndWrapToTheFirstBandAtTheLastStart()
+        {
+            // The game's colour rule needs no window: a Game1 whose constructor never ran.
+            Game1 game = (Game1)RuntimeHelpers.GetUninitializedObject(typeof(Game1));
+            MethodInfo getBandedColor = typeof(Game1).GetMethod("GetBandedColor", BindingFlags.NonPublic | BindingFlags.Instance);
+            typeof(Game1).GetField("colorDurationCounter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, 3);
+            int[] starts = { 0, 4, 8, 12 };
+            Color[] bands = { Color.Red, Color.Green, Color.Blue, Color.Yellow };
+
+            List<Color> colours = new List<Color>();
+            for (int i = 0; i < 16; i++)
+                colours.Add((Color)getBandedColor.Invoke(game, new object[] { starts, bands }));
+
+            Color[] expected = { Color.Green, Color.Blue, Color.Red, Color.Green };
+            for (int i = 0; i < 16; i++)
+                Assert.Equal(expected[i / 4], colours[i]);
         }
 
         [Fact]
