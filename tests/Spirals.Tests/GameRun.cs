@@ -15,7 +15,8 @@ namespace Spirals.Tests
     /// Runs the real Game1 joined as Program.Main joins it (Game1 plus the controller stand-in),
     /// with a driver component that steps a script frame by frame: each number the script yields
     /// is how many frames to wait, and each script it yields (Press, Push, ToMainGame) runs in turn.
-    /// The script starts once the game sees the controller stand-in connected. The game exits when the script ends, or after 3000 frames.
+    /// The script starts once the game sees the controller stand-in connected. The game exits when
+    /// the script ends, or after 3000 frames.
     /// Only one game can run in a process, so each test that runs one runs alone in a child process.
     /// </summary>
     class GameRun : DrawableGameComponent
@@ -47,7 +48,9 @@ namespace Spirals.Tests
             start.RedirectStandardError = true;
             using (Process child = Process.Start(start))
             {
-                string output = child.StandardOutput.ReadToEnd() + child.StandardError.ReadToEnd();
+                // Both streams are read at once, so neither can fill up and stall the child.
+                System.Threading.Tasks.Task<string> errors = child.StandardError.ReadToEndAsync();
+                string output = child.StandardOutput.ReadToEnd() + errors.Result;
                 child.WaitForExit();
                 Assert.True(child.ExitCode == 0 && output.Contains("Passed:     1"), output);
             }

@@ -161,7 +161,7 @@ namespace Spirals.Tests
                 Assert.Equal(0.11f, spiral.AmplitudeX, 3);
                 Assert.Equal(0.4f, spiral.AngleMultiplierY, 3);
                 Assert.Equal(1.2f, spiral.Scaling, 3);
-                ContentManagerAssets(run.Get<Microsoft.Xna.Framework.Content.ContentManager>("loader"), out Dictionary<string, object> lines);
+                Dictionary<string, object> lines = LoadedAssets(run.Get<Microsoft.Xna.Framework.Content.ContentManager>("loader"));
                 Assert.Same(lines.Single(asset => asset.Key.EndsWith("spiralSetD_2")).Value, spiral.Texture);
 
                 run.OnDraw = () =>
@@ -189,9 +189,9 @@ namespace Spirals.Tests
             }
         }
 
-        static void ContentManagerAssets(Microsoft.Xna.Framework.Content.ContentManager content, out Dictionary<string, object> assets)
+        static Dictionary<string, object> LoadedAssets(Microsoft.Xna.Framework.Content.ContentManager content)
         {
-            assets = (Dictionary<string, object>)typeof(Microsoft.Xna.Framework.Content.ContentManager)
+            return (Dictionary<string, object>)typeof(Microsoft.Xna.Framework.Content.ContentManager)
                 .GetProperty("LoadedAssets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(content);
         }
 
