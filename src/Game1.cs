@@ -1185,6 +1185,9 @@ namespace Spirals
             for (int i = 0; i < 4; i++)
                 myGamePadStates[1, i] = myGamePadStates[0, i];
 
+            // The audio engine advances its cues and lets go of those that have ended.
+            audio.Update();
+
             base.Update(gameTime);
         }
 

@@ -155,7 +155,7 @@ namespace Spirals.Tests
 
         public T Get<T>(string field)
         {
-            return (T)typeof(Game1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(Game1);
+            return (T)typeof(Game1).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public).GetValue(Game1);
         }
 
         public void Set(string field, object value)

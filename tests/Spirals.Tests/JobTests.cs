@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -108,6 +110,10 @@ namespace Spirals.Tests
                 yield return run.Push(Up);
                 Assert.Equal(Game1.GameState.Upsell, run.State);
                 Assert.Equal("545555", Digits(run));
+                // Each move played a cue; the audio engine lets go of the cues once they have ended.
+                yield return 60;
+                AudioEngine audio = run.Get<AudioEngine>("audio");
+                Assert.Empty((System.Collections.IList)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(audio));
             }
         }
 
