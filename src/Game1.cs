@@ -204,6 +204,7 @@ namespace Spirals
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             // Load Content for the safety screen.
+            spriteBatch.Dispose();
             spriteBatch = new SpriteBatch(GraphicsDevice);
             startBackground = Content.Load<Texture2D>(@"Background\TitleScreen_SafetyScreen");
             introVideo = Content.Load<Video>(@"Background\TestTubeIntroLoop");
@@ -702,8 +703,9 @@ namespace Spirals
                                     // Dismiss the GUI.
                                     GUIdismissed = true;
 
-                                    // Turn on the mode indicator visual.
+                                    // Turn on the mode indicator visual, for a full 170 updates.
                                     modeIndicator.IsActivated = true;
+                                    modeIndicatorPulseCounter = 0;
 
                                     // Play the control shift sound.
                                     SpiralsSoundBank.PlayCue(controlShiftSound);
@@ -1319,9 +1321,9 @@ namespace Spirals
                 Rectangle signInRectangle = new Rectangle(offsetX, offsetY,
                     noMessagePowerSigninBox.Width, noMessagePowerSigninBox.Height);
 
-                // Draw the background assuming this is trial mode.
-                spriteBatch.Draw(mainGUIBottomTrial, mainGUIBottomObj.rectangle, Color.Gray);
-                spriteBatch.Draw(mainGUITopTrial, mainGUITopObj.rectangle, Color.Gray);
+                // Draw the background of the trial or of the full game.
+                spriteBatch.Draw(Guide.IsTrialMode ? mainGUIBottomTrial : mainGUIBottom, mainGUIBottomObj.rectangle, Color.Gray);
+                spriteBatch.Draw(Guide.IsTrialMode ? mainGUITopTrial : mainGUITop, mainGUITopObj.rectangle, Color.Gray);
                 DrawNumberWindows(Color.Gray);
 
                 // Draw the dialog box on top.
