@@ -1478,7 +1478,7 @@ namespace Spirals
             {
                 if (GUIWindows[i].isSelected)
                 {
-                    GUIWindows[i].controlValueInt = (int)MathHelper.Clamp(GUIWindows[i].controlValueInt + 1, 0, 9);
+                    GUIWindows[i].controlValueInt = MathHelper.Clamp(GUIWindows[i].controlValueInt + 1, 0, 9);
                     GUIWindows[i].controlValueString = String.Format("{0}", GUIWindows[i].controlValueInt);
                 }
             }
@@ -1493,7 +1493,7 @@ namespace Spirals
             {
                 if (GUIWindows[i].isSelected)
                 {
-                    GUIWindows[i].controlValueInt = (int)MathHelper.Clamp(GUIWindows[i].controlValueInt - 1, 0, 9);
+                    GUIWindows[i].controlValueInt = MathHelper.Clamp(GUIWindows[i].controlValueInt - 1, 0, 9);
                     GUIWindows[i].controlValueString = String.Format("{0}", GUIWindows[i].controlValueInt);
                 }
             }

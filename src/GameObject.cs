@@ -73,7 +73,7 @@ namespace Spirals
             xOrigin = referenceRectangle.Center.X - objectWidth / 2;
             // Lifts the element 1.875 of its own heights above the reference bottom, unlike the
             // other constructors, which align to the bottom edge.
-            yOrigin = (int)((float)referenceRectangle.Bottom - (float)objectHeight * 1.875f);
+            yOrigin = (int)(referenceRectangle.Bottom - objectHeight * 1.875f);
             rectangle = new Rectangle(xOrigin, yOrigin, objectWidth, objectHeight);
         }
         public GameObject(Texture2D loadedTexture, GameObject parentObject, int xParentPosition, int yParentPosition)

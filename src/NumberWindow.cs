@@ -32,10 +32,10 @@ namespace Spirals
 
             texture = loadedTexture; spacing = loadedSpacing;
 
-            float aspectRatio = ((float)texture.Height / (float)texture.Width);
+            float aspectRatio = ((float)texture.Height / texture.Width);
             // Equivalent to (width - 2*offset - (n-1)*spacing) / n; e.g. width 500, offset 10, n
             // 4, spacing 20 gives 105. numberOfMe must be at least 1.
-            float _rectWidth = ((2.0f * offset) + ((float)(numberOfMe-1) * spacing) - referenceRect.Width) / (float)-numberOfMe;
+            float _rectWidth = ((2.0f * offset) + ((numberOfMe-1) * spacing) - referenceRect.Width) / -numberOfMe;
             float _rectHeight = (_rectWidth * aspectRatio);
 
             rectangle = new Rectangle(0, 0, (int)_rectWidth, (int)_rectHeight);
