@@ -1657,9 +1657,7 @@ namespace Spirals
                 (float)randomizer.NextDouble(), (float)randomizer.NextDouble());
 
             // Build the color from the randomized vector.
-            Color randomColor = new Color(randomColorVector);
-
-            return randomColor;
+            return new Color(randomColorVector);
         }
 
         // Method for setting a color band with input values.

@@ -44,8 +44,7 @@ namespace Spirals
             // Taken while the rectangle is still at the origin, before any DropDown or MoveUp.
             fontLocation = new Vector2(rectangle.Center.X, rectangle.Center.Y);
             // Text scales with how much the texture is shrunk or stretched to fit the field.
-            float _fontScale = ((float)rectangle.Width / (float)texture.Width);
-            fontScale = _fontScale;
+            fontScale = (float)rectangle.Width / texture.Width;
 
             controlValueInt = defaultControlValue;
             controlValueString = String.Format("{0}", controlValueInt);
