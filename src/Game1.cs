@@ -242,15 +242,15 @@ namespace Spirals
                 @"Background\guiControlsBottom");
             mainGUIBottomTrial = Content.Load<Texture2D>(
                 @"Background\guiControlsBottomTrial");
-            bool dockedToLeft = true;
-            mainGUIBottomObj = new GameObject(mainGUIBottom, startBackground, backgroundRectangle, dockedToLeft);
+            bool isBottom = true;
+            mainGUIBottomObj = new GameObject(mainGUIBottom, startBackground, backgroundRectangle, isBottom);
 
             mainGUITop = Content.Load<Texture2D>(
                 @"Background\guiControlsTop");
             mainGUITopTrial = Content.Load<Texture2D>(
                 @"Background\guiControlsTopTrial");
-            dockedToLeft = false;
-            mainGUITopObj = new GameObject(mainGUITop, startBackground, backgroundRectangle, dockedToLeft);
+            isBottom = false;
+            mainGUITopObj = new GameObject(mainGUITop, startBackground, backgroundRectangle, isBottom);
 
             // Load the number window types.
             GUIWindows = new NumberWindow[6];
