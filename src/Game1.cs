@@ -603,7 +603,7 @@ namespace Spirals
                                     SignedInGamer currentGamer = Gamer.SignedInGamers[(PlayerIndex)i];
 
                                     // Copy the attributes needed for this spiral into an array.
-                                    int[] spiralAttributeArray = new int[6];
+                                    int[] spiralAttributeArray = new int[GUIWindows.Length];
 
                                     // Each value is a single digit, so the code is always six
                                     // characters. All windows at 5 gives "555555", and the digits
