@@ -42,7 +42,7 @@ namespace Spirals.Tests
             if (Environment.GetEnvironmentVariable(ChildTest) == test)
                 return false;
             ProcessStartInfo start = new ProcessStartInfo("dotnet",
-                "test \"" + Assembly.GetExecutingAssembly().Location + "\" --filter \"FullyQualifiedName=Spirals.Tests.JobTests." + test + "\"");
+                "test \"" + Assembly.GetExecutingAssembly().Location + "\" --filter \"FullyQualifiedName=Spirals.Tests.GameTests." + test + "\"");
             start.Environment[ChildTest] = test;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError = true;

@@ -13,11 +13,11 @@ using Xunit;
 namespace Spirals.Tests
 {
     /// <summary>
-    /// One test a job, then the rules those jobs rest on, each through the real game in a process
-    /// of its own. Each script checks the game while it runs; the test then checks that the script
-    /// ran to its end. Full-version tests turn the trial off themselves.
+    /// One test for each thing the game does, then the rules those rest on, each through the real
+    /// game in a process of its own. Each script checks the game while it runs; the test then
+    /// checks that the script ran to its end. Full-version tests turn the trial off themselves.
     /// </summary>
-    public class JobTests
+    public class GameTests
     {
         static readonly Vector2 Left = new Vector2(-1, 0), Right = new Vector2(1, 0), Up = new Vector2(0, 1), Down = new Vector2(0, -1);
 
